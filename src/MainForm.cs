@@ -221,8 +221,8 @@ namespace OpenHardwareMonitor.GUI
         /// <summary>
         /// This probe runs on its own thread per port at 9600 baud. It writes 128 and expects
         /// exactly 3 bytes: 129, then 9 or 0, then 0 or 3. It then writes 227, 9 and expects
-        /// exactly 2 bytes: 228 or 9, then 0. BytesToRead is checked straight after each write, so
-        /// the reply must already be buffered.
+        /// exactly 2 bytes: 228 or 9, then 0. Each reply is awaited for up to the ReadTimeout
+        /// before BytesToRead is checked.
         /// </summary>
         private void checkSerialPort_start(object obj)
         {
@@ -234,7 +234,7 @@ namespace OpenHardwareMonitor.GUI
             checkingSerialPort.DataBits = 8;
             checkingSerialPort.Handshake = Handshake.None;
             checkingSerialPort.PortName = _sp.portName;
-            // These limits apply to Read and Write only, not to the BytesToRead checks.
+            // These limits apply to Read and Write, and ReadTimeout also to the wait for each reply.
             checkingSerialPort.ReadTimeout = 3000;
             checkingSerialPort.WriteTimeout = 3000;
 
@@ -302,6 +302,8 @@ namespace OpenHardwareMonitor.GUI
                         checkingSerialPort.Write(buffGet, 0, buffGet.Length);
                     }
                     catch (Exception) { }
+                    for (int waited = 0; waited < checkingSerialPort.ReadTimeout && checkingSerialPort.BytesToRead < 3; waited += 50)
+                        Thread.Sleep(50);
                     int recCount = checkingSerialPort.BytesToRead;
                     if (recCount == 3)
                     {
@@ -321,6 +323,8 @@ namespace OpenHardwareMonitor.GUI
                             }
                             catch (Exception) { }
 
+                            for (int waited = 0; waited < checkingSerialPort.ReadTimeout && checkingSerialPort.BytesToRead < 2; waited += 50)
+                                Thread.Sleep(50);
                             recCount = checkingSerialPort.BytesToRead;
                             if (recCount == 2)
                             {
