@@ -887,7 +887,12 @@ namespace OpenHardwareMonitor.GUI
             {
                 _serialPort.Write(buff1, 0, buff1.Length);
             }
-            catch (Exception) { }
+            catch (Exception)
+            {
+                // A port that takes no byte is lost. Closing it lets checkSerialPort, which
+                // drops a port that is not open, start the search again.
+                _serialPort.Close();
+            }
 
             // This sets how often the sound setting is resent while counting. Under 10 s it is
             // every even second, under 60 s every 10 s, otherwise every 30 s. The check is on
