@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 
 namespace OpenHardwareMonitor.Hardware
 {
@@ -40,22 +41,13 @@ namespace OpenHardwareMonitor.Hardware
             List<GPU> gpus = new List<GPU>();
             if (fileName == null || !File.Exists(fileName)) return gpus;
             String[] lines = File.ReadAllLines(fileName);
-            int nvidiaCount = 0;
-            int atiCount = 0;
             for (int i = 0; i < lines.Length; i++)
             {
                 String vendor = lines[i].Split(';')[0];
-                GPU gpu;
-                if (vendor == "nvidia")
-                    gpu = new GPU(fileName, i, HardwareType.GpuNvidia, "/nvidiagpu/" + nvidiaCount);
-                else if (vendor == "ati")
-                    gpu = new GPU(fileName, i, HardwareType.GpuAti, "/atigpu/" + atiCount);
-                else
-                    continue;
-                if (!gpu.Read(lines[i])) continue;
-                if (vendor == "nvidia") nvidiaCount++;
-                else atiCount++;
-                gpus.Add(gpu);
+                if (vendor != "nvidia" && vendor != "ati") continue;
+                HardwareType type = (vendor == "nvidia") ? HardwareType.GpuNvidia : HardwareType.GpuAti;
+                GPU gpu = new GPU(fileName, i, type, "/" + vendor + "gpu/" + gpus.Count(x => x.HardwareType == type));
+                if (gpu.Read(lines[i])) gpus.Add(gpu);
             }
             return gpus;
         }
