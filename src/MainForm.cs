@@ -136,8 +136,11 @@ namespace OpenHardwareMonitor.GUI
                     catch (Exception) { }
                     try { sp.myThread.Abort(); }
                     catch (Exception) { }
-                    serialPortListOk.Remove(sp);
-                    serialPortList.Remove(sp.myThread);
+                    lock (_lockListSerialPort)
+                    {
+                        serialPortListOk.Remove(sp);
+                        serialPortList.Remove(sp.myThread);
+                    }
                     serialPortErrorSearch = true;
                 }
                 serialPortListDel.Clear();
@@ -230,7 +233,7 @@ namespace OpenHardwareMonitor.GUI
             SerialPort checkingSerialPort = new SerialPort();
             checkingSerialPort.BaudRate = 9600;
             checkingSerialPort.Parity = Parity.None;
-            checkingSerialPort.StopBits = StopBits.OnePointFive;
+            checkingSerialPort.StopBits = StopBits.One;
             checkingSerialPort.DataBits = 8;
             checkingSerialPort.Handshake = Handshake.None;
             checkingSerialPort.PortName = _sp.portName;
