@@ -645,7 +645,7 @@ namespace OpenHardwareMonitor.GUI
         private float UsageInPercent(OpenHardwareMonitor.Hardware.Computer computer, HardwareType type, String Name)
         {
             int item_count = 0;
-            float value = -1.0f;
+            float value = 0.0f;
             var devices = computer.Hardware.Where(device => device.HardwareType == type).ToArray();
 
             if (devices.Count() > 0)
@@ -657,7 +657,7 @@ namespace OpenHardwareMonitor.GUI
                     if (temps.Count() != 0 )
                     {
                         item_count += 1;
-                        value = temps.Average(temp => temp.Value.Value);
+                        value += temps.Average(temp => temp.Value.Value);
                     }
                 }
             }
@@ -727,7 +727,7 @@ namespace OpenHardwareMonitor.GUI
         private float UsageInPercent(OpenHardwareMonitor.Hardware.Computer computer, HardwareType type)
         {
             int item_count = 0;
-            float value = -1.0f;
+            float value = 0.0f;
             var devices = computer.Hardware.Where(x => x.HardwareType == type).ToArray();
 
             if (devices.Count() > 0)
@@ -738,7 +738,7 @@ namespace OpenHardwareMonitor.GUI
                     if (temps.Count() != 0 )
                     {
                         item_count += 1;
-                        value = temps.Average(temp => temp.Value.Value);
+                        value += temps.Average(temp => temp.Value.Value);
                     }
                 }
             }
