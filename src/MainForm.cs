@@ -241,15 +241,15 @@ namespace OpenHardwareMonitor.GUI
             checkingSerialPort.ReadTimeout = 3000;
             checkingSerialPort.WriteTimeout = 3000;
 
-            Boolean notOpen = false;
+            Boolean portOpened = false;
             try 
             {
                 checkingSerialPort.Open();
-                notOpen = true;
+                portOpened = true;
             }
             catch (Exception)
             {
-                notOpen = false;
+                portOpened = false;
                 lock (_lockListSerialPort)
                 {
                     serialPortList.Remove(_sp.myThread);
@@ -295,7 +295,7 @@ namespace OpenHardwareMonitor.GUI
                 }
                 return;
             } 
-            if (notOpen)
+            if (portOpened)
             {
                 try
                 {
