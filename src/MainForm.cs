@@ -957,9 +957,8 @@ namespace OpenHardwareMonitor.GUI
             dataHash.gpuCount = 0;
             dataHash.cpuLoad = 0;
 
-            // Despite its name, this ends up holding the highest "GPU Core" Load percentage across
-            // NVIDIA and AMD cards.
-            int rebootTempMax = 0;
+            // The highest "GPU Core" Load percentage across NVIDIA and AMD cards.
+            int gpuLoadMax = 0;
 
             //GPU sensor
             var gpuDevicesNV = computer.Hardware.Where(x => x.HardwareType == HardwareType.GpuNvidia).ToArray();
@@ -984,7 +983,7 @@ namespace OpenHardwareMonitor.GUI
                     foreach (var temp in sensors)
                     {
                         loadStr = temp.Value.ToString() + "%";
-                        if (temp.Value > rebootTempMax) rebootTempMax = (int)temp.Value;
+                        if (temp.Value > gpuLoadMax) gpuLoadMax = (int)temp.Value;
                     }
                     sensors = gpuDevice.Sensors.Where(x => (x.Name == "GPU Core") && (x.SensorType == SensorType.Clock)).ToArray();
                     foreach (var temp in sensors)
@@ -1021,7 +1020,7 @@ namespace OpenHardwareMonitor.GUI
                     foreach (var temp in sensors)
                     {
                         loadStr = temp.Value.ToString() + "%";
-                        if (temp.Value > rebootTempMax) rebootTempMax = (int)temp.Value;
+                        if (temp.Value > gpuLoadMax) gpuLoadMax = (int)temp.Value;
                     }
                     sensors = gpuDevice.Sensors.Where(x => (x.Name == "GPU Core") && (x.SensorType == SensorType.Clock)).ToArray();
                     foreach (var temp in sensors)
@@ -1049,7 +1048,7 @@ namespace OpenHardwareMonitor.GUI
             // (counting). Over 70% moves 2 back to 1. Between 50 and 70 nothing changes.
             if (rebootCountdownGo == 0 && rebootStop == false)
             {
-                if (rebootTempMax > 70)
+                if (gpuLoadMax > 70)
                 {
                     rebootCountdownGo = 1;
                     saveToLog("######################");
@@ -1060,7 +1059,7 @@ namespace OpenHardwareMonitor.GUI
             }
             else if (rebootCountdownGo == 1)
             {
-                if (rebootTempMax < 50)
+                if (gpuLoadMax < 50)
                 {
                     rebootCountdownGo = 2;
                     rebootTimer = (int)DateTime.Now.Subtract(new System.DateTime(1970, 1, 1)).TotalSeconds;
@@ -1079,7 +1078,7 @@ namespace OpenHardwareMonitor.GUI
             }
             else if (rebootCountdownGo == 2)
             {
-                if (rebootTempMax > 70)
+                if (gpuLoadMax > 70)
                 {
                     rebootCountdownGo = 1;
                     saveToLog("#####################");
