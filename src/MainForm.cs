@@ -1225,11 +1225,11 @@ namespace OpenHardwareMonitor.GUI
             {
                 try
                 {
-                    foreach (var myThread in serialPortListOk)
+                    foreach (var sp in serialPortListOk)
                     {
-                        try { myThread.serialPort.Close(); }
+                        try { sp.serialPort.Close(); }
                         catch (Exception) { }
-                        try { myThread.myThread.Abort(); }
+                        try { sp.myThread.Abort(); }
                         catch (Exception) { }
                     }
                     serialPortList.Clear();
