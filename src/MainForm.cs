@@ -882,8 +882,7 @@ namespace OpenHardwareMonitor.GUI
             // This reads the saved setting, not the bar, and sends minutes times six. The bar
             // allows 1..20, giving 6..120 (15 min gives 90). A stored value above 42 gives more
             // than 255, and Convert.ToByte then throws OverflowException.
-            int config_number = rebootHardDelay * 6;
-            byte send_number = Convert.ToByte(config_number);
+            byte send_number = Convert.ToByte(rebootHardDelay * 6);
 
             byte[] buff1 = { send_number };
             try
@@ -1040,8 +1039,7 @@ namespace OpenHardwareMonitor.GUI
             // This counts every NVIDIA and AMD device, including ones without the sensors read
             // above.
             dataHash.gpuCount = gpuDevicesNV.Count() + gpuDevicesAMD.Count();
-            int cpuLoad = (int)UsageInPercent(computer, HardwareType.CPU, "CPU Total");
-            dataHash.cpuLoad = cpuLoad;
+            dataHash.cpuLoad = (int)UsageInPercent(computer, HardwareType.CPU, "CPU Total");
 
             // This is the reboot state machine, driven by the highest GPU core load. Over 70%
             // moves state 0 to 1 (armed), unless watching is stopped. Under 50% moves 1 to 2
